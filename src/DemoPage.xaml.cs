@@ -1,6 +1,7 @@
 /*
  * A user control whose MediaElement starts playing as soon as its media opens and, when playback
- * ends, raises DemoComplete for listeners. PlayDemo stores the given Uri in DemoUri.
+ * ends, raises DemoComplete for listeners. PlayDemo stores the given Uri in DemoUri and hands it
+ * to DemoWindow, which opens it.
  */
 using System;
 using System.Windows;
@@ -44,6 +45,7 @@ namespace PresentationUI
         public void PlayDemo(Uri demoUri)
         {
             DemoUri = demoUri;
+            DemoWindow.Source = demoUri;
         }
 
         private void DemoWindow_MediaEnded(object sender, RoutedEventArgs e)
