@@ -96,6 +96,14 @@ namespace PresentationUI.Tests
             get { return ((Section)Find<ListBox>("TOC").SelectedItem).Title; }
         }
 
+        /// <summary>The selected contents entry, the current slide's file and the caption.</summary>
+        public void AssertShows(string section, string slide, string caption)
+        {
+            Assert.Equal(section, Section);
+            Assert.Equal(slide, Slide);
+            Assert.Equal(caption, Caption);
+        }
+
         /// <summary>What the browser was told during the action, as the stand-in prints it.</summary>
         public static string Browser(Action action)
         {
