@@ -48,9 +48,12 @@ namespace Host
         {
             if (words[0] == "show")
                 return null;
-            if (words[0] == "wait" && words.Length == 2)
+            double number;
+            if (words[0] == "wait")
             {
-                VirtualClock.Run(TimeSpan.FromSeconds(double.Parse(words[1], CultureInfo.InvariantCulture)));
+                if (words.Length != 2 || !double.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    return "wait takes a number of seconds";
+                VirtualClock.Run(TimeSpan.FromSeconds(number));
                 return null;
             }
             FrameworkElement element = words.Length > 1 ? root.FindName(words[1]) as FrameworkElement : null;
@@ -80,9 +83,9 @@ namespace Host
                     reached = UserInput.Leave(element);
                     break;
                 case "set":
-                    if (!(element is Slider) || words.Length != 3)
+                    if (!(element is Slider) || words.Length != 3 || !double.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                         return "set takes a slider and a value";
-                    reached = UserInput.MoveSlider((Slider)element, double.Parse(words[2], CultureInfo.InvariantCulture));
+                    reached = UserInput.MoveSlider((Slider)element, number);
                     break;
                 default:
                     return "unknown command " + words[0];
