@@ -830,6 +830,7 @@ namespace PresentationUI
                 // The media seeks to the section start, and the caption is then chosen for that
                 // time.
                 VideoWindow.Position = Presentation.CurrentSection.StartTime;
+                ResetCurrentMarker(VideoWindow.Position);
 
                 //Set current caption
                 List<Caption> allCaptions = Presentation.AllCaptions;
@@ -896,6 +897,7 @@ namespace PresentationUI
             // Scroll the TOC so the section item is visible
             TOC.ScrollIntoView(currentSection);
             VideoWindow.Position = Presentation.CurrentSlide.StartTime;
+            ResetCurrentMarker(VideoWindow.Position);
 
             //Set current caption
             List<Caption> allCaptions = Presentation.AllCaptions;

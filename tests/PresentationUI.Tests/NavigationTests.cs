@@ -43,6 +43,8 @@ namespace PresentationUI.Tests
             Assert.Equal("demo.wmv", player.Slide);
             Assert.Equal("The Player", player.Section);
             Assert.Equal(55, player.Video.Position.TotalSeconds);
+            player.Click("NextButton");
+            Assert.Equal("Summary", player.Section);
         }
 
         [Fact]

@@ -155,8 +155,16 @@ namespace PresentationUI.Tests
             Assert.Equal("slide3.png", player.Slide);
             player.Click("PreviousButton");
             player.Click("PreviousButton");
+            player.Click("PreviousButton");
             Assert.Equal(0, player.Video.Position.TotalSeconds);
             player.AssertShows("Welcome", "slide1.png", "Welcome to the talk.");
+
+            // Past the last section marker Next stays where it is.
+            player.ClickItem("TOC", 3);
+            player.Click("NextButton");
+            player.Click("NextButton");
+            Assert.Equal(80, player.Video.Position.TotalSeconds);
+            Assert.Equal("Summary", player.Section);
         }
 
         [Fact]
