@@ -23,8 +23,6 @@ namespace System.Windows.Media
         public static Color Black { get { return Color.FromArgb(255, 0, 0, 0); } }
         public static Color White { get { return Color.FromArgb(255, 255, 255, 255); } }
         public static Color Red { get { return Color.FromArgb(255, 255, 0, 0); } }
-        public static Color Green { get { return Color.FromArgb(255, 0, 128, 0); } }
-        public static Color Blue { get { return Color.FromArgb(255, 0, 0, 255); } }
     }
 
     public class Brush

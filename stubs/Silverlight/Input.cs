@@ -31,7 +31,7 @@ namespace System.Windows.Input
 
     public static class UserInput
     {
-        public static bool Reaches(FrameworkElement element)
+        private static bool Reaches(FrameworkElement element)
         {
             for (FrameworkElement e = element; e != null; e = e.Parent)
                 if (e.Visibility != Visibility.Visible || !e.IsHitTestVisible || (e is Control && !((Control)e).IsEnabled))

@@ -41,7 +41,7 @@ namespace System.Windows.Threading
 
     public static class VirtualClock
     {
-        public static readonly TimeSpan Step = TimeSpan.FromMilliseconds(100);
+        private static readonly TimeSpan Step = TimeSpan.FromMilliseconds(100);
         private static readonly Queue<Action> Queue = new Queue<Action>();
         internal static readonly List<DispatcherTimer> Timers = new List<DispatcherTimer>();
         internal static readonly List<MediaElement> Media = new List<MediaElement>();
