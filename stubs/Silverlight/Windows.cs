@@ -230,7 +230,9 @@ namespace System.Windows
         /// <summary>One tree for one item: its own name scope, the item as DataContext, handlers on the owner.</summary>
         internal FrameworkElement LoadContent(object item, FrameworkElement parent)
         {
-            FrameworkElement root = (FrameworkElement)new XamlLoader(owner).Build(content, null, parent);
+            // Built detached, so that its bindings first meet the item, not the parent's DataContext.
+            FrameworkElement root = (FrameworkElement)new XamlLoader(owner).Build(content, null, null);
+            root.Parent = parent;
             root.DataContext = item;
             return root;
         }
