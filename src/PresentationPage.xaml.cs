@@ -365,8 +365,8 @@ namespace PresentationUI
         private void VideoWindow_DownloadProgressChanged(object sender, RoutedEventArgs e)
         {
             // Same automatic resume as for buffering, using the 20% download threshold that
-            // updateVideoStatus also uses.
-            if(VideoWindow.DownloadProgress >= 0.2 && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > new System.TimeSpan(0,0,0))
+            // updateVideoStatus also uses, but never over a pause by the user or a demo marker.
+            if(VideoWindow.DownloadProgress >= 0.2 && !IsVideoPaused && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > new System.TimeSpan(0,0,0))
             {
                 VideoWindow.Play();
             }
@@ -552,8 +552,8 @@ namespace PresentationUI
                 }
                 else
                 {
-                    // Pausing leaves the position in place, and the buffering handlers may resume
-                    // play only when buffering or download progress changes.
+                    // Pausing leaves the position in place; the buffering handler resumes play
+                    // after a seek refills the buffer, the download handler does not.
                     VideoWindow.Pause();
                     IsVideoPaused = true;
                 }

@@ -206,11 +206,18 @@ namespace System.Windows.Controls
                 Markers.Add(marker);
             BufferingProgress = 1;
             BufferingProgressChanged?.Invoke(this, new RoutedEventArgs());
-            DownloadProgress = 1;
-            DownloadProgressChanged?.Invoke(this, new RoutedEventArgs());
             VirtualClock.Media.Add(this);
             MediaOpened?.Invoke(this, new RoutedEventArgs());
             CurrentState = AutoPlay ? MediaElementState.Playing : MediaElementState.Stopped;
+        }
+
+        /// <summary>A progressive download: ten seconds of media a second, in any state.</summary>
+        internal void Download(TimeSpan step)
+        {
+            if (DownloadProgress >= 1)
+                return;
+            DownloadProgress = Math.Min(1, DownloadProgress + step.TotalSeconds * 10 / NaturalDuration.TimeSpan.TotalSeconds);
+            DownloadProgressChanged?.Invoke(this, new RoutedEventArgs());
         }
 
         /// <summary>

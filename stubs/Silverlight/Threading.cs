@@ -1,7 +1,8 @@
 /*
  * Stand-in of the Silverlight runtime: the dispatcher and its timers on a virtual clock. The host
- * and the tests run the clock; each 100 ms step runs the queued work, advances the playing media
- * and then ticks the timers that are due, so a readout shows the step's end.
+ * and the tests run the clock; each 100 ms step runs the queued work, downloads the open media,
+ * advances the playing media and then ticks the timers that are due, so a readout shows the step's
+ * end.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -70,6 +71,8 @@ namespace System.Windows.Threading
             for (TimeSpan time = TimeSpan.Zero; time < span; time += Step)
             {
                 RunQueued();
+                foreach (MediaElement media in Media.ToList())
+                    media.Download(Step);
                 foreach (MediaElement media in Media.ToList())
                     if (media.CurrentState == System.Windows.Media.MediaElementState.Playing)
                         media.Advance(Step);

@@ -48,9 +48,12 @@ namespace PresentationUI.Tests
             Assert.Equal(MediaElementState.Playing, player.Video.CurrentState);
             Assert.Equal("Welcome", player.Text("PlaybackStatus"));
             Assert.True(toggle.IsChecked);
+            player.Wait(3);
             player.Click("PlayPauseButton");
             Assert.Equal("Paused", player.Text("PlaybackStatus"));
             Assert.False(toggle.IsChecked);
+            player.Wait(1);
+            Assert.Equal(MediaElementState.Paused, player.Video.CurrentState);
 
             player.Click("PlayPauseButton");
             player.ClickItem("TOC", 3);
