@@ -72,10 +72,11 @@ namespace System.Windows.Threading
             {
                 RunQueued();
                 foreach (MediaElement media in Media.ToList())
+                {
                     media.Download(Step);
-                foreach (MediaElement media in Media.ToList())
                     if (media.CurrentState == System.Windows.Media.MediaElementState.Playing)
                         media.Advance(Step);
+                }
                 foreach (DispatcherTimer timer in Timers.ToList())
                     timer.Advance(Step);
             }
