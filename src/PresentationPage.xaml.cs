@@ -1105,7 +1105,7 @@ namespace PresentationUI
 
         /// <summary>
         /// Binary search for the marker at or just before the position, used after a skip.
-        /// rightMarkerIndex holds the low bound and leftMarkerIndex the high bound. Example with
+        /// lowMarkerIndex holds the low bound and highMarkerIndex the high bound. Example with
         /// times 0, 10, 20, 30 and 40 at position 25: index 2 (20) is lower, so index becomes 3; 30
         /// is higher, the bounds meet at 3, and marker 2 (20) is chosen. At least one marker is
         /// required.
@@ -1113,9 +1113,9 @@ namespace PresentationUI
         private void ResetCurrentMarker(System.TimeSpan videoPosition)
         {
             TimelineMarkerCollection videoMarkers = VideoWindow.Markers;
-            int rightMarkerIndex = 0;
-            int leftMarkerIndex = videoMarkers.Count - 1;
-            int index = (int)System.Math.Floor((double)(leftMarkerIndex / 2));
+            int lowMarkerIndex = 0;
+            int highMarkerIndex = videoMarkers.Count - 1;
+            int index = highMarkerIndex / 2;
             bool found = false;
 
             /*Binary search*/
@@ -1131,11 +1131,11 @@ namespace PresentationUI
                 {
                     if (videoPosition > videoMarkers[index].Time)
                     {
-                        rightMarkerIndex = index;
+                        lowMarkerIndex = index;
                         // Index moves up from the high bound by half the remaining gap, rounded
                         // down. When it lands on the low bound, that marker is taken.
-                        index = leftMarkerIndex - (int)System.Math.Floor((double)((leftMarkerIndex - rightMarkerIndex) / 2));
-                        if (rightMarkerIndex == index)
+                        index = highMarkerIndex - (highMarkerIndex - lowMarkerIndex) / 2;
+                        if (lowMarkerIndex == index)
                         {
                             CurrentMarker = videoMarkers[index];
                             found = true;
@@ -1143,9 +1143,9 @@ namespace PresentationUI
                     }
                     else
                     {
-                        leftMarkerIndex = index;
-                        index = leftMarkerIndex - (int)System.Math.Floor((double)((leftMarkerIndex - rightMarkerIndex) / 2));
-                        if (leftMarkerIndex == index)
+                        highMarkerIndex = index;
+                        index = highMarkerIndex - (highMarkerIndex - lowMarkerIndex) / 2;
+                        if (highMarkerIndex == index)
                         {
                             // When the high bound cannot shrink further, the marker just below it
                             // is taken, since the position lies between the two.
