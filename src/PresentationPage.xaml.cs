@@ -343,8 +343,6 @@ namespace PresentationUI
         private void VideoWindow_CurrentStateChanged(object sender, RoutedEventArgs e)
         {
             // Each state change refreshes the status text and the toggle.
-            MediaElement mediaElement = (MediaElement)sender;
-
             //For debugging
             updateVideoStatus();
         }
@@ -353,7 +351,7 @@ namespace PresentationUI
         {
             // Once the buffer is full, media that is paused or stopped at a position past zero is
             // played again. At position zero nothing starts until Play is pressed.
-            if(VideoWindow.BufferingProgress >= 1 && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > new System.TimeSpan(0,0,0))
+            if(VideoWindow.BufferingProgress >= 1 && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > System.TimeSpan.Zero)
             {
                 VideoWindow.Play();
             }
@@ -366,7 +364,7 @@ namespace PresentationUI
         {
             // Same automatic resume as for buffering, using the 20% download threshold that
             // updateVideoStatus also uses, but never over a pause by the user or a demo marker.
-            if(VideoWindow.DownloadProgress >= 0.2 && !IsVideoPaused && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > new System.TimeSpan(0,0,0))
+            if(VideoWindow.DownloadProgress >= 0.2 && !IsVideoPaused && (VideoWindow.CurrentState == MediaElementState.Paused || VideoWindow.CurrentState == MediaElementState.Stopped) && VideoWindow.Position > System.TimeSpan.Zero)
             {
                 VideoWindow.Play();
             }
@@ -501,7 +499,7 @@ namespace PresentationUI
             // to 1 matches MediaElement.Volume.
             if (volumeSlider != null)
             {
-                VideoWindow.Volume = (double)volumeSlider.Value;
+                VideoWindow.Volume = volumeSlider.Value;
             }
         }
 
@@ -515,7 +513,7 @@ namespace PresentationUI
                 if (VideoWindow.CurrentState != MediaElementState.Playing)
                 {
                     // Select first section to avoid bug where media element resets to the top of the page
-                    if (VideoWindow.Position == new TimeSpan(0))
+                    if (VideoWindow.Position == TimeSpan.Zero)
                     {
                         // At position zero the first contents entry is selected before playback
                         // starts.
@@ -569,7 +567,7 @@ namespace PresentationUI
             DemoPlayPauseButton.IsEnabled = true;
             SupportDemo.IsMuted = false;
             demoVolSlider.Value = 0.5;
-            SupportDemo.Volume = (double)demoVolSlider.Value;
+            SupportDemo.Volume = demoVolSlider.Value;
             DemoMuteButton.IsChecked = false;
 
             // Get duration in form of hh:mm:ss.xx and remove decimal portion to hh:mm:ss.
@@ -641,7 +639,7 @@ namespace PresentationUI
             // sets Value during InitializeComponent.
             if (demoVolSlider != null)
             {
-                SupportDemo.Volume = (double)demoVolSlider.Value;
+                SupportDemo.Volume = demoVolSlider.Value;
             }
         }
 
@@ -702,14 +700,14 @@ namespace PresentationUI
                 SkipTime = -10;
                 System.TimeSpan newTime = TimeSpanFromSeconds(VideoWindow.Position.TotalSeconds + SkipTime);
                 
-                if(newTime > System.TimeSpan.Parse("0"))
+                if(newTime > System.TimeSpan.Zero)
                 {
                     this.MediaEnded = false;
                     VideoWindow.Position = newTime;
                     ResetCurrentMarker(VideoWindow.Position);
                     ResetUI(CurrentMarker);
                 }
-                else VideoWindow.Position = System.TimeSpan.Parse("0");
+                else VideoWindow.Position = System.TimeSpan.Zero;
             }
         }
 
@@ -721,8 +719,8 @@ namespace PresentationUI
             // set to 0.
             System.TimeSpan newTime = TimeSpanFromSeconds(SupportDemo.Position.TotalSeconds + SkipTime);
 
-            if (newTime > System.TimeSpan.Parse("0")) SupportDemo.Position = newTime;
-            else SupportDemo.Position = System.TimeSpan.Parse("0");
+            if (newTime > System.TimeSpan.Zero) SupportDemo.Position = newTime;
+            else SupportDemo.Position = System.TimeSpan.Zero;
         }
 
 
@@ -748,8 +746,7 @@ namespace PresentationUI
                 else
                 {
                     this.MediaEnded = true;
-                    // Parsing the duration's own string gives back the same duration.
-                    VideoWindow.Position = System.TimeSpan.Parse(this.Duration.ToString());
+                    VideoWindow.Position = this.Duration;
                 }
             }
         }
@@ -935,7 +932,7 @@ namespace PresentationUI
                 string[] parse = res.ResourceUri.ToString().Split('.');
                 string resType = parse[parse.Length - 1].ToLower(); 
 
-                if (resType.ToLower() == "wmv" || resType.ToLower() == "wma")
+                if (resType == "wmv" || resType == "wma")
                 {
                     // wmv and wma resources navigate the current window, which replaces the page
                     // hosting the player.
@@ -1022,13 +1019,12 @@ namespace PresentationUI
             // truncated toward zero. Example: 3725.5 gives 0, 1, 2, 5 and 500, which is
             // 01:02:05.500. A negative input gives negative parts, so -2.5 still yields -2.5
             // seconds.
-            System.TimeSpan aTimeSpan = new System.TimeSpan(
+            return new System.TimeSpan(
                 (int)(seconds / 86400d),
                 (int)(seconds / 3600d) % 24,
                 (int)(seconds / 60d) % 60,
                 (int)(seconds) % 60,
                 (int)(seconds * 1000) % 1000);
-            return aTimeSpan;
         }
 
         private TimelineMarker FindMarker(TimelineMarker currentMarker, MarkerSearchDirection direction)

@@ -29,7 +29,7 @@ namespace PresentationUI
                 brush.StartPoint = new Point(0.5, 0);
                 brush.EndPoint = new Point(0.5, 1);
                 GradientStop stop1 = new GradientStop();
-                stop1.Color = Color.FromArgb(255, 255, 255, 255);
+                stop1.Color = Colors.White;
                 stop1.Offset = 0.504;
                 brush.GradientStops.Add(stop1);
                 GradientStop stop2 = new GradientStop();
